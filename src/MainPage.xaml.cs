@@ -86,9 +86,6 @@ namespace PCWaker
 
             //create SocketAsyncEventArgs, assign end point, call back and socket etc. 
             SocketAsyncEventArgs e1 = new SocketAsyncEventArgs();
-            // DnsEndPoint takes either a host name or an address string, so the stored ip text is
-            // used as it is.
-            e1.RemoteEndPoint = new DnsEndPoint(ip, port);
             e1.Completed += new EventHandler<SocketAsyncEventArgs>(completed);
             e1.UserToken = s;
             e1.SetBuffer(magicPacket, 0, magicPacket.Length);
@@ -97,7 +94,21 @@ namespace PCWaker
 
             //send packet and wait for result
             sendResult = "";
-            s.SendToAsync(e1);
+            try
+            {
+                // SendToAsync takes no DnsEndPoint, so the stored ip text, a host name or an address
+                // string, is resolved to an IPv4 address, as the socket is InterNetwork.
+                e1.RemoteEndPoint = new IPEndPoint(Dns.GetHostAddresses(ip, AddressFamily.InterNetwork)[0], port);
+                // A send that completes at once returns false and raises no Completed.
+                if (!s.SendToAsync(e1))
+                {
+                    completed(s, e1);
+                }
+            }
+            catch (SocketException)
+            {
+                sendResult = "HostNotFound";
+            }
             // Waits until completed stores a non-empty result. SocketError names are never empty,
             // so any outcome ends the loop.
             while(sendResult.Equals(""))

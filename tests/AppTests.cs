@@ -39,4 +39,57 @@ public class AppTests
         again.Start();
         Assert.Equal("/MainPage.xaml\nPageTitle: pc waker\ncomboBox:\n  [x] HOME\n  [ ] WORK\nwakeButton: Wake\ncomputersButton: Computers\n", again.Screen());
     }
+
+    static readonly byte[] MagicPacket =
+        Enumerable.Repeat((byte)0xFF, 6).Concat(Enumerable.Repeat(new byte[] { 0x01, 0x23, 0x45, 0x67, 0x89, 0xAB }, 16).SelectMany(b => b)).ToArray();
+
+    static UdpClient Listener() => new UdpClient(new IPEndPoint(IPAddress.Loopback, 9)) { Client = { ReceiveTimeout = 5000 } };
+
+    static byte[] Received(UdpClient listener)
+    {
+        IPEndPoint from = null;
+        return listener.Receive(ref from);
+    }
+
+    [Fact]
+    public void Wake_SendsTheMagicPacketToTheSelectedMachine()
+    {
+        Save(("HOME", "127.0.0.1", "01:23:45:67:89:AB"));
+        using UdpClient listener = Listener();
+        phone.Start();
+        phone.Do("tap Wake");
+        Assert.Equal(["Magic wakeup package sent successfully!"], phone.Messages);
+        Assert.Equal(MagicPacket, Received(listener));
+    }
+
+    [Fact]
+    public void Wake_ReadsEachMacFormat_AndSendsNothingForAMalformedOne()
+    {
+        Save(("COLON", "localhost", "01:23:45:67:89:AB"), ("DASH", "localhost", "01-23-45-67-89-AB"), ("DOT", "localhost", "0123.4567.89AB"),
+            ("BARE", "localhost", "0123456789AB"), ("SHORT", "localhost", "01:23:45"), ("UNTYPED", "localhost", "eg. 01:23:45:67:89:AB"));
+        using UdpClient listener = Listener();
+        phone.Start();
+        for (int i = 0; i < 6; i++)
+        {
+            phone.Do("pick comboBox " + i);
+            phone.Do("tap Wake");
+            if (i < 4) Assert.Equal(MagicPacket, Received(listener));
+        }
+        Assert.Equal(0, listener.Available);
+        Assert.Equal(["Magic wakeup package sent successfully!", "Magic wakeup package sent successfully!", "Magic wakeup package sent successfully!",
+            "Magic wakeup package sent successfully!", "Mac address not correctly formatted.", "Mac address not correctly formatted."], phone.Messages);
+    }
+
+    [Fact]
+    public void Wake_DoesNothingWithoutAMachine_AndReportsAnUnknownHost()
+    {
+        phone.Start();
+        phone.Do("tap Wake");
+        Assert.Empty(phone.Messages);
+
+        Save(("FAR", "nosuchhost.invalid", "01:23:45:67:89:AB"));
+        phone.Start();
+        phone.Do("tap Wake");
+        Assert.Equal(["Couldn't find nosuchhost.invalid."], phone.Messages);
+    }
 }
