@@ -92,4 +92,95 @@ public class AppTests
         phone.Do("tap Wake");
         Assert.Equal(["Couldn't find nosuchhost.invalid."], phone.Messages);
     }
+
+    static string SavedFile()
+    {
+        using var reader = new StreamReader(IsolatedStorageFile.GetUserStoreForApplication().OpenFile("computers.json", FileMode.Open));
+        return reader.ReadToEnd();
+    }
+
+    [Fact]
+    public void List_ShowsEveryMachineWithTheFirstSelected_AndBackReturnsToThePicker()
+    {
+        Save(("HOME", "127.0.0.1", "01:23:45:67:89:AB"), ("WORK", "localhost", "0123456789AB"));
+        phone.Start();
+        phone.Do("tap Computers");
+        Assert.Equal("/ComputersPage.xaml\nApplicationTitle: PC WAKER\nPageTitle: computers\ncomputerList:\n  [x] HOME\n  [ ] WORK\naddButton: Add\nEdit\n", phone.Screen());
+        phone.Do("back");
+        Assert.Contains("comboBox:\n  [x] HOME\n  [ ] WORK\n", phone.Screen());
+    }
+
+    [Fact]
+    public void Add_SavesANewName_AndStaysOnATakenOne()
+    {
+        phone.Start();
+        phone.Do("tap Computers");
+        phone.Do("tap Add");
+        phone.Do("type name HOME");
+        phone.Do("type ip 127.0.0.1");
+        phone.Do("type mac ");
+        Assert.Equal("/AddEditPage.xaml?choice=add\nApplicationTitle: PC WAKER\nPageTitle: add\nnameTextBox: Name\nname: HOME\nIP address\nip: 127.0.0.1\nMAC address\nmac: eg. 01:23:45:67:89:AB\nbutton: Add\n", phone.Screen());
+        phone.Do("type mac 0123456789AB");
+        phone.Do("tap Add");
+        Assert.Contains("computerList:\n  [x] HOME\n", phone.Screen());
+        Assert.Equal("{\"computers\":[{\"Key\":\"HOME\",\"Value\":{\"ip\":\"127.0.0.1\",\"mac\":\"0123456789AB\",\"name\":\"HOME\"}}]}", SavedFile());
+
+        phone.Do("tap Add");
+        phone.Do("type name HOME");
+        phone.Do("tap Add");
+        Assert.Equal(["Name is already taken."], phone.Messages);
+        Assert.StartsWith("/AddEditPage.xaml?choice=add\n", phone.Screen());
+    }
+
+    [Fact]
+    public void Edit_DoesNothingOnAnEmptyList_AndSavesARenamedMachine()
+    {
+        phone.Start();
+        phone.Do("tap Computers");
+        phone.Do("tap Edit");
+        Assert.StartsWith("/ComputersPage.xaml\n", phone.Screen());
+
+        Save(("MY PC", "127.0.0.1", "01:23:45:67:89:AB"), ("WORK", "localhost", "0123456789AB"));
+        phone.Start();
+        phone.Do("tap Computers");
+        phone.Do("tap Edit");
+        Assert.Equal("/AddEditPage.xaml?choice=edit&name=MY PC\nApplicationTitle: PC WAKER\nPageTitle: edit\nnameTextBox: Name\nname: MY PC\nIP address\nip: 127.0.0.1\nMAC address\nmac: 01:23:45:67:89:AB\nbutton: Edit\nremove: Remove\n", phone.Screen());
+        phone.Do("type name HOME");
+        phone.Do("type ip localhost");
+        phone.Do("tap Edit");
+        Assert.Contains("computerList:\n  [x] HOME\n  [ ] WORK\n", phone.Screen());
+        Assert.StartsWith("{\"computers\":[{\"Key\":\"HOME\",\"Value\":{\"ip\":\"localhost\",\"mac\":\"01:23:45:67:89:AB\",\"name\":\"HOME\"}},{\"Key\":\"WORK\"", SavedFile());
+    }
+
+    [Fact]
+    public void Remove_DeletesTheMachineFromTheListAndTheFile()
+    {
+        Save(("HOME", "127.0.0.1", "01:23:45:67:89:AB"), ("WORK", "localhost", "0123456789AB"));
+        phone.Start();
+        phone.Do("tap Computers");
+        phone.Do("tap Edit");
+        phone.Do("tap Remove");
+        Assert.Contains("computerList:\n  [x] WORK\naddButton", phone.Screen());
+        Assert.DoesNotContain("HOME", SavedFile());
+    }
+
+    [Fact]
+    public void Kept_ARestartShowsTheList_AndASwitchReloadsItFromTheFile()
+    {
+        phone.Start();
+        phone.Do("tap Computers");
+        phone.Do("tap Add");
+        phone.Do("type name HOME");
+        phone.Do("tap Add");
+        phone.Do("back");
+        phone.Do("back");
+        Assert.True(phone.Closed);
+        phone.Start();
+        Assert.Contains("comboBox:\n  [x] HOME\nwakeButton", phone.Screen());
+
+        phone.Do("tap Computers");
+        Save(("WORK", "localhost", "0123456789AB"));
+        phone.Do("switch");
+        Assert.Contains("computerList:\n  [x] WORK\naddButton", phone.Screen());
+    }
 }
