@@ -24,6 +24,7 @@ namespace PhoneHost
         /// <summary>Makes App, raises Launching and navigates to the default task of WMAppManifest.xml.</summary>
         public void Start()
         {
+            Closed = false;
             app = new PCWaker.App();
             XDocument manifest = XDocument.Load(Path.Combine(AppContext.BaseDirectory, "Properties", "WMAppManifest.xml"));
             string firstPage = manifest.Descendants("DefaultTask").First().Attribute("NavigationPage").Value;
@@ -56,7 +57,10 @@ namespace PhoneHost
                     });
                     break;
                 case "pick":
-                    Find<Selector>(words[1]).SelectedIndex = int.Parse(words[2]);
+                    Selector list = Find<Selector>(words[1]);
+                    if (!int.TryParse(words.Length == 3 ? words[2] : "", out int item) || item < 0 || item >= list.Items.Count)
+                        throw new ArgumentException("no item " + target);
+                    list.SelectedIndex = item;
                     break;
                 case "back":
                     if (Frame.CanGoBack) Run(Frame.GoBack);
