@@ -141,7 +141,7 @@ namespace PCWaker
             }
             else
             {
-                App.comps.editComputer(computerToEdit, name.Text, ip.Text, mac.Text);
+                result = App.comps.editComputer(computerToEdit, name.Text, ip.Text, mac.Text);
             }
 
 

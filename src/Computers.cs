@@ -53,14 +53,20 @@ namespace PCWaker
             fileStream.Close();
         }
 
-        public void editComputer(string oldComputerName, string newComputerName, string newIp, string newMac)
+        public bool editComputer(string oldComputerName, string newComputerName, string newIp, string newMac)
         {
-            // Removing first and then adding allows the name to change. Add throws if the new name
-            // belongs to another machine.
+            // A new name that belongs to another machine is refused before anything is removed.
+            if (newComputerName != oldComputerName && computers.ContainsKey(newComputerName))
+            {
+                MessageBox.Show("Name is already taken.");
+                return false;
+            }
+            // Removing first and then adding allows the name to change.
             computers.Remove(oldComputerName);
             computers.Add(newComputerName, new Computer(newComputerName, newIp, newMac));
 
             writeToFile();
+            return true;
         }
 
         public Computer getComputer(string computerName)

@@ -150,6 +150,14 @@ public class AppTests
         phone.Do("tap Edit");
         Assert.Contains("computerList:\n  [x] HOME\n  [ ] WORK\n", phone.Screen());
         Assert.StartsWith("{\"computers\":[{\"Key\":\"HOME\",\"Value\":{\"ip\":\"localhost\",\"mac\":\"01:23:45:67:89:AB\",\"name\":\"HOME\"}},{\"Key\":\"WORK\"", SavedFile());
+
+        string saved = SavedFile();
+        phone.Do("tap Edit");
+        phone.Do("type name WORK");
+        phone.Do("tap Edit");
+        Assert.Equal(["Name is already taken."], phone.Messages);
+        Assert.StartsWith("/AddEditPage.xaml?choice=edit&name=HOME\n", phone.Screen());
+        Assert.Equal(saved, SavedFile());
     }
 
     [Fact]
