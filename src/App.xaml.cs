@@ -66,9 +66,15 @@ namespace PCWaker
             // ReadObject is only called when there is data.
             if (fileStream.Length > 0)
             {
-                // "as" gives null if the stored JSON is not a Computers; the check below turns
-                // that into an empty list.
-                comps = serializer.ReadObject(fileStream) as Computers;
+                // "as" gives null if the stored JSON is not a Computers, and malformed or truncated
+                // JSON throws; the check below turns either into an empty list.
+                try
+                {
+                    comps = serializer.ReadObject(fileStream) as Computers;
+                }
+                catch (System.Runtime.Serialization.SerializationException)
+                {
+                }
             }
             //if we tried to read an empty file
             if(comps == null)

@@ -38,6 +38,10 @@ public class AppTests
         var again = new Phone();
         again.Start();
         Assert.Equal("/MainPage.xaml\nPageTitle: pc waker\ncomboBox:\n  [x] HOME\n  [ ] WORK\nwakeButton: Wake\ncomputersButton: Computers\n", again.Screen());
+
+        using (var file = IsolatedStorageFile.GetUserStoreForApplication().OpenFile("computers.json", FileMode.Open)) file.SetLength(30);
+        again.Start();
+        Assert.Contains("comboBox:\nwakeButton", again.Screen());
     }
 
     static readonly byte[] MagicPacket =
