@@ -97,7 +97,8 @@ namespace PCWaker
             try
             {
                 // SendToAsync takes no DnsEndPoint, so the stored ip text, a host name or an address
-                // string, is resolved to an IPv4 address, as the socket is InterNetwork.
+                // string, is resolved to an IPv4 address, as the socket is InterNetwork. Text with
+                // no IPv4 address, such as an IPv6 one, gives an empty array and HostNotFound.
                 e1.RemoteEndPoint = new IPEndPoint(Dns.GetHostAddresses(ip, AddressFamily.InterNetwork)[0], port);
                 // A send that completes at once returns false and raises no Completed.
                 if (!s.SendToAsync(e1))
@@ -105,7 +106,7 @@ namespace PCWaker
                     completed(s, e1);
                 }
             }
-            catch (SocketException)
+            catch (Exception ex) when (ex is SocketException || ex is IndexOutOfRangeException)
             {
                 sendResult = "HostNotFound";
             }
@@ -115,6 +116,8 @@ namespace PCWaker
             {
                 System.Threading.Thread.Sleep(5);
             }
+            s.Close();
+            e1.Dispose();
 
 
             //handle result

@@ -91,10 +91,12 @@ public class AppTests
         phone.Do("tap Wake");
         Assert.Empty(phone.Messages);
 
-        Save(("FAR", "nosuchhost.invalid", "01:23:45:67:89:AB"));
+        Save(("FAR", "nosuchhost.invalid", "01:23:45:67:89:AB"), ("V6", "::1", "01:23:45:67:89:AB"));
         phone.Start();
         phone.Do("tap Wake");
-        Assert.Equal(["Couldn't find nosuchhost.invalid."], phone.Messages);
+        phone.Do("pick comboBox 1");
+        phone.Do("tap Wake");
+        Assert.Equal(["Couldn't find nosuchhost.invalid.", "Couldn't find ::1."], phone.Messages);
     }
 
     static string SavedFile()
