@@ -50,8 +50,8 @@ namespace PCWaker
                 string content = item.Content as string;
 
                 // AddEditPage reads this name from the "name" key and uses it as the dictionary
-                // key to look up the machine.
-                NavigationService.Navigate(new Uri("/AddEditPage.xaml?choice=edit&name="+content, UriKind.RelativeOrAbsolute));
+                // key to look up the machine. It is escaped so that '&', '=' or '#' stay in it.
+                NavigationService.Navigate(new Uri("/AddEditPage.xaml?choice=edit&name="+Uri.EscapeDataString(content), UriKind.RelativeOrAbsolute));
             }
         }
     }

@@ -150,7 +150,7 @@ public class AppTests
         phone.Start();
         phone.Do("tap Computers");
         phone.Do("tap Edit");
-        Assert.Equal("/AddEditPage.xaml?choice=edit&name=MY PC\nApplicationTitle: PC WAKER\nPageTitle: edit\nnameTextBox: Name\nname: MY PC\nIP address\nip: 127.0.0.1\nMAC address\nmac: 01:23:45:67:89:AB\nbutton: Edit\nremove: Remove\n", phone.Screen());
+        Assert.Equal("/AddEditPage.xaml?choice=edit&name=MY%20PC\nApplicationTitle: PC WAKER\nPageTitle: edit\nnameTextBox: Name\nname: MY PC\nIP address\nip: 127.0.0.1\nMAC address\nmac: 01:23:45:67:89:AB\nbutton: Edit\nremove: Remove\n", phone.Screen());
         phone.Do("type name HOME");
         phone.Do("type ip localhost");
         phone.Do("tap Edit");
