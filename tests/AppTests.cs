@@ -155,9 +155,9 @@ public class AppTests
         phone.Do("type ip localhost");
         phone.Do("tap Edit");
         Assert.Contains("computerList:\n  [x] HOME\n  [ ] WORK\n", phone.Screen());
-        Assert.StartsWith("{\"computers\":[{\"Key\":\"HOME\",\"Value\":{\"ip\":\"localhost\",\"mac\":\"01:23:45:67:89:AB\",\"name\":\"HOME\"}},{\"Key\":\"WORK\"", SavedFile());
-
         string saved = SavedFile();
+        Assert.StartsWith("{\"computers\":[{\"Key\":\"HOME\",\"Value\":{\"ip\":\"localhost\",\"mac\":\"01:23:45:67:89:AB\",\"name\":\"HOME\"}},{\"Key\":\"WORK\"", saved);
+
         phone.Do("tap Edit");
         phone.Do("type name WORK");
         phone.Do("tap Edit");
