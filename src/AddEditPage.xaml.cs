@@ -6,14 +6,14 @@ using Microsoft.Phone.Controls;
 
 namespace PCWaker
 {
-    public partial class Page2 : PhoneApplicationPage
+    public partial class AddEditPage : PhoneApplicationPage
     {
         /// <summary>
         /// Dictionary key of the machine being edited. Edit and Remove go by this key, because the
         /// name field may already have been changed.
         /// </summary>
         private String computerToEdit;
-        public Page2()
+        public AddEditPage()
         {
             InitializeComponent();
         }

@@ -8,9 +8,9 @@ using Microsoft.Phone.Controls;
 
 namespace PCWaker
 {
-    public partial class Page1 : PhoneApplicationPage 
+    public partial class ComputersPage : PhoneApplicationPage 
     {
-        public Page1()
+        public ComputersPage()
         {
             InitializeComponent();
         }
