@@ -30,19 +30,18 @@ namespace PCWaker
             {
 
                 //which button was pressed?
-                String s1 = NavigationContext.QueryString["choice"];
+                String choice = NavigationContext.QueryString["choice"];
 
 
 
-                if (s1 == "edit")
+                if (choice == "edit")
                 {
                     if (NavigationContext.QueryString.ContainsKey("name"))
                     {
-                        String s = NavigationContext.QueryString["name"];
-                        computerToEdit = s;
+                        computerToEdit = NavigationContext.QueryString["name"];
 
                         // getComputer throws if the name is not in the list.
-                        Computer toEdit = App.comps.getComputer(s);
+                        Computer toEdit = App.comps.getComputer(computerToEdit);
 
                         name.Text = toEdit.name;
                         ip.Text = toEdit.ip;
@@ -129,11 +128,11 @@ namespace PCWaker
 
         private void buttonClicked(object sender, RoutedEventArgs e)
         {
-            String stuff = button.Content as string;
+            String buttonText = button.Content as string;
 
             bool result = true;
 
-            if (stuff == "Add")
+            if (buttonText == "Add")
             {
                 // addComputer returns false after showing its own message, so the page stays open
                 // for the user to correct the name.
