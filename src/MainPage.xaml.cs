@@ -81,14 +81,14 @@ namespace PCWaker
 
 
             //create a socket
-            Socket s = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+            Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
 
 
             //create SocketAsyncEventArgs, assign end point, call back and socket etc. 
-            SocketAsyncEventArgs e1 = new SocketAsyncEventArgs();
-            e1.Completed += new EventHandler<SocketAsyncEventArgs>(completed);
-            e1.UserToken = s;
-            e1.SetBuffer(magicPacket, 0, magicPacket.Length);
+            SocketAsyncEventArgs sendArgs = new SocketAsyncEventArgs();
+            sendArgs.Completed += new EventHandler<SocketAsyncEventArgs>(completed);
+            sendArgs.UserToken = socket;
+            sendArgs.SetBuffer(magicPacket, 0, magicPacket.Length);
 
 
 
@@ -99,11 +99,11 @@ namespace PCWaker
                 // SendToAsync takes no DnsEndPoint, so the stored ip text, a host name or an address
                 // string, is resolved to an IPv4 address, as the socket is InterNetwork. Text with
                 // no IPv4 address, such as an IPv6 one, gives an empty array and HostNotFound.
-                e1.RemoteEndPoint = new IPEndPoint(Dns.GetHostAddresses(ip, AddressFamily.InterNetwork)[0], port);
+                sendArgs.RemoteEndPoint = new IPEndPoint(Dns.GetHostAddresses(ip, AddressFamily.InterNetwork)[0], port);
                 // A send that completes at once returns false and raises no Completed.
-                if (!s.SendToAsync(e1))
+                if (!socket.SendToAsync(sendArgs))
                 {
-                    completed(s, e1);
+                    completed(socket, sendArgs);
                 }
             }
             catch (Exception ex) when (ex is SocketException || ex is IndexOutOfRangeException)
@@ -116,8 +116,8 @@ namespace PCWaker
             {
                 System.Threading.Thread.Sleep(5);
             }
-            s.Close();
-            e1.Dispose();
+            socket.Close();
+            sendArgs.Dispose();
 
 
             //handle result
