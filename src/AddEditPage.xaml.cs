@@ -130,7 +130,7 @@ namespace PCWaker
         {
             String buttonText = button.Content as string;
 
-            bool result = true;
+            bool result;
 
             if (buttonText == "Add")
             {
